@@ -69,6 +69,8 @@ namespace sysINI
                 {
                     Interaction.MsgBox("本机未安AutoCAD2012!安装后将不能正常运行本软件!", MsgBoxStyle.Exclamation, "安装提示");
                 }
+                dwFC?.Close();
+                dwFC8?.Close();
             }
             catch (Exception ex)
             {
