@@ -61,16 +61,16 @@ namespace sysINI
             //检查AutoCAD是否己安装
             try
             {
-                RegistryKey dwFC = Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\AutoCAD\R18.2\ACAD-A001:409", true);
-                RegistryKey dwFC8 = Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\AutoCAD\R18.2\ACAD-A001:804", true);
+                RegistryKey acad409Key = Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\AutoCAD\R18.2\ACAD-A001:409", true);
+                RegistryKey acad804Key = Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\AutoCAD\R18.2\ACAD-A001:804", true);
                 // Non-short-circuit &, but both keys are opened first anyway; the warning shows
                 // only when neither key exists.
-                if (dwFC == null & dwFC8 == null)
+                if (acad409Key == null & acad804Key == null)
                 {
                     Interaction.MsgBox("本机未安AutoCAD2012!安装后将不能正常运行本软件!", MsgBoxStyle.Exclamation, "安装提示");
                 }
-                dwFC?.Close();
-                dwFC8?.Close();
+                acad409Key?.Close();
+                acad804Key?.Close();
             }
             catch (Exception ex)
             {
