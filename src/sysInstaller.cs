@@ -48,8 +48,7 @@ namespace sysINI
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var error_loc = ex;
-                Interaction.MsgBox("设置失败!" + error_loc.Message, MsgBoxStyle.Exclamation, "系统提示");
+                Interaction.MsgBox("设置失败!" + ex.Message, MsgBoxStyle.Exclamation, "系统提示");
                 ProjectData.ClearProjectError();
             }
         }
@@ -75,8 +74,7 @@ namespace sysINI
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var er_Renamed = ex;
-                Interaction.MsgBox(er_Renamed.Message, MsgBoxStyle.Exclamation, "系统提示");
+                Interaction.MsgBox(ex.Message, MsgBoxStyle.Exclamation, "系统提示");
                 ProjectData.ClearProjectError();
             }
         }
@@ -94,8 +92,7 @@ namespace sysINI
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var error_loc = ex;
-                Interaction.MsgBox("设置失败!" + error_loc.Message, MsgBoxStyle.Exclamation, "系统提示");
+                Interaction.MsgBox("设置失败!" + ex.Message, MsgBoxStyle.Exclamation, "系统提示");
                 ProjectData.ClearProjectError();
             }
         }
