@@ -62,9 +62,8 @@ namespace sysINI
             {
                 RegistryKey acad409Key = Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\AutoCAD\R18.2\ACAD-A001:409", true);
                 RegistryKey acad804Key = Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\AutoCAD\R18.2\ACAD-A001:804", true);
-                // Non-short-circuit &, but both keys are opened first anyway; the warning shows
-                // only when neither key exists.
-                if (acad409Key == null & acad804Key == null)
+                // The warning shows only when neither key exists.
+                if (acad409Key == null && acad804Key == null)
                 {
                     Interaction.MsgBox("本机未安AutoCAD2012!安装后将不能正常运行本软件!", MsgBoxStyle.Exclamation, "安装提示");
                 }
